@@ -99,7 +99,6 @@ namespace Calbevex.TelveVex
 
 			try
 			{
-				programToExecute = String.Format("\"{0}\"", programToExecute);
 				if (logFile != null) logFile.WriteInfo("Execute command: {0} {1}", programToExecute, commandLineArguments);
 
 				ProcessStartInfo procstartinfo = new ProcessStartInfo();
